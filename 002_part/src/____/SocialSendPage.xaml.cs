@@ -20,6 +20,18 @@ namespace NoteBook
        
         private void Send()
         {
+            sb_busy.Begin();
+            WeiboClient.Send(ptb_status.Text.Trim(), error =>
+            {
+                sb_busy.Stop();
+                if (error == null)
+                {
+                    MessageBox.Show("发送成功");
+                    NavigationService.GoBack();
+                    return;
+                }
+                MessageBox.Show("发送失败: " + error);
+            });
         }
 
         private void AppbarSendClick(object sender, EventArgs e)
