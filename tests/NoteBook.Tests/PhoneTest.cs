@@ -28,6 +28,7 @@ namespace NoteBook.Tests
         protected static App App => (App)Application.Current;
         protected static string PageName => Phone.Page.GetType().Name;
         protected static App Start() => Phone.Start<App>();
+        protected static T Find<T>(string name) => (T)Phone.Page.FindName(name);
 
         protected static void Restart()
         {
