@@ -146,7 +146,7 @@ namespace System.Windows.Controls
             foreach (var item in _source ?? new object[0])
             {
                 Items.Add(item);
-                var c = item as FrameworkElement ?? new ListBoxItem { Content = ItemTemplate?.Load() ?? (object)item.ToString() };
+                var c = item as FrameworkElement ?? new ListBoxItem { Content = ItemTemplate?.Load() };
                 c.Parent = this;
                 c.DataContext = item;
                 _containers.Add(c);

@@ -24,7 +24,7 @@ namespace System.Windows.Navigation
     public class NavigationEventArgs : EventArgs { public Uri Uri { get; internal set; } public NavigationMode NavigationMode { get; internal set; } }
     public class NavigatingCancelEventArgs : NavigationEventArgs { public bool Cancel { get; set; } }
     public class NavigationFailedEventArgs : NavigationEventArgs { }
-    public class JournalEntry { public Uri Source { get; internal set; } }
+    public class JournalEntry { }
 
     public class NavigationContext
     {
@@ -98,9 +98,8 @@ namespace Microsoft.Phone.Controls
         public JournalEntry RemoveBackEntry()
         {
             if (_backStack.Count == 0) return null;
-            var page = _backStack[^1];
             _backStack.RemoveAt(_backStack.Count - 1);
-            return new JournalEntry { Source = page.Uri };
+            return new JournalEntry();
         }
 
         bool Allowed(Uri uri, NavigationMode mode)
@@ -187,13 +186,11 @@ namespace Microsoft.Phone.Shell
     public class ApplicationBar
     {
         public bool IsVisible { get; set; } = true;
-        public bool IsMenuEnabled { get; set; } = true;
         public List<object> Buttons { get; } = new();
     }
 
     public class ApplicationBarIconButton
     {
-        public Uri IconUri { get; set; }
         public string Text { get; set; }
         public bool IsEnabled { get; set; } = true;
         public event EventHandler Click;

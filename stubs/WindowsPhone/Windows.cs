@@ -185,12 +185,12 @@ namespace System.Windows.Media
         public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
         public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
 
-        // XAML's "#AARRGGBB", "#RRGGBB" and "Transparent"
+        // XAML's "#AARRGGBB" and "Transparent"
         internal static Color Parse(string s)
         {
             if (s == "Transparent") return FromArgb(0, 255, 255, 255);
             var v = Convert.ToUInt32(s.TrimStart('#'), 16);
-            return FromArgb(s.Length == 7 ? (byte)255 : (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return FromArgb((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
         }
     }
 }
