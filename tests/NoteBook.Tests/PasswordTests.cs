@@ -46,6 +46,18 @@ namespace NoteBook.Tests
         }
 
         [Fact]
+        public void PastedDigitsKeepTheirOrder()
+        {
+            Start();
+            Phone.Tap("tsIsPwd");
+            var box = Find<PasswordBox>("pwdNew");
+            box.Text = "12";
+            box.Text += "345";
+            Assert.Equal("12345", box.Password);
+            Assert.Equal("●●●●●", box.Text);
+        }
+
+        [Fact]
         public void NonDigitPasswordIsRefused()
         {
             Start();

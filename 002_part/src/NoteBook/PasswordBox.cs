@@ -44,15 +44,16 @@ namespace NoteBook
                 }
                 if (t != "")
                 {
+                    string s = t;
                     for (int k = 0; k < t.Length; k++)
                     {
                         if (t[k]!=9679)
                         {
-                            string s=t.Remove(k,1);
-                            textBox.Text = s.Insert(k,"●");
+                            s=s.Remove(k,1).Insert(k,"●");
                             Password=Password.Insert(Password.Length, t[k].ToString());
                         }
                     }
+                    textBox.Text = s;
                 }
             }
         }
