@@ -31,7 +31,7 @@ namespace NoteBook
         private void NumberButtonClick(System.Object sender, RoutedEventArgs e)
         {
             Button button = (Button)sender;
-            string b = button.Tag.ToString();
+            string number = button.Tag.ToString();
 
             btnUnLock.Content = "解锁";
             if (pwdHint.Text.Equals("请输入密码") || pwdHint.Text.Equals("密码不正确"))
@@ -40,7 +40,7 @@ namespace NoteBook
                 _pwd = "";
             }
             pwdHint.Text = pwdHint.Text + "●";
-            _pwd = _pwd + b;
+            _pwd = _pwd + number;
             if (_pwd.Equals(((App)Application.Current)._password))
             {
                 NavigateByFlag();

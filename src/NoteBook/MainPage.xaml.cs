@@ -179,13 +179,13 @@ namespace NoteBook
         #region 备忘列表选中事件
         private void NoteListBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ListBox serder = sender as ListBox;
-            if (serder.SelectedIndex == -1 || serder.SelectedItem == null)
+            ListBox listBox = sender as ListBox;
+            if (listBox.SelectedIndex == -1 || listBox.SelectedItem == null)
             {
                 return;
             }
 
-            NavigationService.Navigate(new Uri("/NewNote.xaml?id=" + ((Note)serder.SelectedItem).Id + "&flag=True&background="
+            NavigationService.Navigate(new Uri("/NewNote.xaml?id=" + ((Note)listBox.SelectedItem).Id + "&flag=True&background="
             + (listTheme.SelectedItem as ThemeColor).BackColor.Color.ToString().Replace("#", ""), UriKind.Relative));
         }
         #endregion 备忘列表选中事件
@@ -214,9 +214,9 @@ namespace NoteBook
 
         private void TsIsPwdClick(object sender, RoutedEventArgs e)
         {
-            var IsChecked = ((ToggleSwitch)sender).IsChecked;
+            var isChecked = ((ToggleSwitch)sender).IsChecked;
 
-            NavigationService.Navigate(IsChecked == false ? new Uri("/Login.xaml?flag=1", UriKind.Relative)
+            NavigationService.Navigate(isChecked == false ? new Uri("/Login.xaml?flag=1", UriKind.Relative)
                 : new Uri("/PwdManage.xaml?isEdit=false&background=" + (this.listTheme.SelectedItem as ThemeColor).BackColor.Color.ToString().Replace("#", "")
                 , UriKind.Relative));
         }

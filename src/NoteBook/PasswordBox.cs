@@ -47,7 +47,7 @@ namespace NoteBook
                     string s = t;
                     for (int k = 0; k < t.Length; k++)
                     {
-                        if (t[k]!=9679)
+                        if (t[k]!='●')
                         {
                             s=s.Remove(k,1).Insert(k,"●");
                             Password=Password.Insert(Password.Length, t[k].ToString());

@@ -28,12 +28,12 @@ namespace NoteBook
             App app = (App)Application.Current;
             if (app._isUsePhoto)
             {
-                var imageTaskMarkbackground = new ImageBrush()
+                var backgroundImageBrush = new ImageBrush()
                 {
                     Opacity = 0.7,
                     ImageSource = app._wb
                 };
-                LayoutRoot.Background = imageTaskMarkbackground;
+                LayoutRoot.Background = backgroundImageBrush;
             }
             else
             {
@@ -128,11 +128,11 @@ namespace NoteBook
                         item) as ListBoxItem;
                     if (element != null)
                     {
-                        var dictionaryItem = element.DataContext as Note;
-                        ((App)App.Current)._notes.NoteList.Remove(dictionaryItem);
+                        var note = element.DataContext as Note;
+                        ((App)App.Current)._notes.NoteList.Remove(note);
                     }
                 }
-                this.noteListBox.ItemsSource = from Note x in ((App)App.Current)._notes.NoteList where x.Content.Contains(_searchTxt) select x;
+                this.noteListBox.ItemsSource = from x in ((App)App.Current)._notes.NoteList where x.Content.Contains(_searchTxt) select x;
                 this.noteListBox.SelectedIndex = -1;
                 this.txtBlankInfo.Visibility = (this.noteListBox.Items.Count == 0 ? Visibility.Visible : Visibility.Collapsed);
             }

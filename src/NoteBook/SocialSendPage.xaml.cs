@@ -51,7 +51,7 @@ namespace NoteBook
         {
             text = text.Trim();
             text = Regex.Replace(text, "\r\n", "\n");
-            int leftCount = 0;
+            int usedCount = 0;
             if (text.Length > 0)
             {
                 _isBlank = false;
@@ -71,18 +71,18 @@ namespace NoteBook
                     {
                         if (Regex.IsMatch(item, @"^(http:\/\/)+(weibo.com|weibo.cn)"))
                         {
-                            leftCount += len <= maxShortWeiboLength ? len : (len <= maxLongWeiboLength ? shortUrlLength : len - maxLongWeiboLength + shortUrlLength);
+                            usedCount += len <= maxShortWeiboLength ? len : (len <= maxLongWeiboLength ? shortUrlLength : len - maxLongWeiboLength + shortUrlLength);
                         }
                         else
                         {
-                            leftCount += len <= maxLongWeiboLength ? shortUrlLength : len - maxLongWeiboLength + shortUrlLength;
+                            usedCount += len <= maxLongWeiboLength ? shortUrlLength : len - maxLongWeiboLength + shortUrlLength;
                         }
 
                         newText = newText.Replace(item, "");
                     }
                 }
 
-                leftCount = (int)Math.Ceiling((leftCount + newText.Length + Regex.Matches(newText, @"[^\x00-\x80]").Count) / 2d);
+                usedCount = (int)Math.Ceiling((usedCount + newText.Length + Regex.Matches(newText, @"[^\x00-\x80]").Count) / 2d);
             }
             else
             {
@@ -91,14 +91,14 @@ namespace NoteBook
                 ((ApplicationBarIconButton)ApplicationBar.Buttons[0]).IsEnabled = false;
             }
 
-            int tempCount = 140 - leftCount;
+            int remainingCount = 140 - usedCount;
             string pattern;
-            if (tempCount >= 0)
+            if (remainingCount >= 0)
             {
                 pattern = "还可输入{0:N0}个字";
 
                 _isOutOfRange = false;
-                if (tempCount < 140)
+                if (remainingCount < 140)
                 {
                     ((ApplicationBarIconButton)ApplicationBar.Buttons[0]).IsEnabled = true;
                 }
@@ -111,7 +111,7 @@ namespace NoteBook
                 ((ApplicationBarIconButton)ApplicationBar.Buttons[0]).IsEnabled = false;
             }
 
-            return string.Format(pattern, Math.Abs(tempCount));
+            return string.Format(pattern, Math.Abs(remainingCount));
         }
 
     }
