@@ -69,10 +69,10 @@ namespace NoteBook
         {
             if (btnUnLock.Content.Equals("找回密码"))
             {
-                Coding4Fun.Phone.Controls.InputPrompt inputPrompt = new Coding4Fun.Phone.Controls.InputPrompt
+                InputPrompt inputPrompt = new InputPrompt
                 {
-                    Overlay = new SolidColorBrush(System.Windows.Media.Color.FromArgb(77, 31, 24, 45)),
-                    Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(153, 82, 90, 134)),
+                    Overlay = new SolidColorBrush(Color.FromArgb(77, 31, 24, 45)),
+                    Background = new SolidColorBrush(Color.FromArgb(153, 82, 90, 134)),
                     Title = "回答密码提示问题",
                     Message = ((App)Application.Current)._pwdQuestion.Value
                 };

@@ -108,7 +108,7 @@ namespace NoteBook
             Note note = (Note)list.SelectedItem;
             //导航到“NewNote.xaml”，并且在导航URI中包含该项标识  
             //UriKind规定了指定URI是绝对URI，还是相关的。 绝对位置URI适用于要求可访问性的情况下，如书签。  
-            NavigationService.Navigate(new Uri("/NewNote.xaml?id=" + note.Id + "&" + "flag=" + true + "&" + "background=" +
+            NavigationService.Navigate(new Uri("/NewNote.xaml?id=" + note.Id + "&flag=True&background=" +
                 (((App)Application.Current)._isUsePhoto ? "00FFFFFF" : ((SolidColorBrush)(LayoutRoot.Background)).Color.ToString().Replace("#", "")), UriKind.Relative));
         }
 
